@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Sudoku;
 using UnityEngine;
 
 /// <summary>
@@ -181,6 +182,7 @@ public class Game
 	public void CellHint(int cellId)
 	{
 		hintCells.Add(cellId);
+		wrongCells[cellId] = "";
 		notes[cellId] = new NotesData();
 	}
 

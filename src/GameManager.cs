@@ -1,4 +1,5 @@
 using Evergreen.Interaction.PlayerPrefStorageSys;
+using Sudoku;
 using UnityEngine;
 using UnityEngine.Events;
 using Evergreen.Interaction.PlayerPrefStorageSys.DefaultsManagement;
@@ -121,7 +122,7 @@ public class GameManager : MonoBehaviour
 
 	public void NewGame()
 	{
-		game = new Game(currentDifficulty);
+		game = new Game(CurrentDifficulty);
 		Save();
 		Statistics.Instance.GameStarted();
 		onNewGameStarted.Invoke();

@@ -55,7 +55,7 @@ public class NumberToggle : MonoBehaviour
     /// <summary>
     /// Caches the active flag and redraws only when both the Button and the numberText exist.
     /// </summary>
-    public void Enable(bool enabled, bool active)
+    public void Enable(bool enabled, bool active = false)
     {
         if (null == Button)
             return;

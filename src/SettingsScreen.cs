@@ -64,15 +64,15 @@ public class SettingsScreen : MonoBehaviour
 
             Init();
 
-            background.transform.localPosition = GetComponent<SettingsScreenTransformAdjuster>().BackgroundClosed;
+            background.transform.localPosition = GetComponent<FullScreenTransformAdjuster>().BackgroundClosed;
             fade.color = new Color(fade.color.r, fade.color.g, fade.color.b, 0f);
 
-            iTween.MoveTo(background.gameObject, iTween.Hash("position", GetComponent<SettingsScreenTransformAdjuster>().BackgroundOpened, "islocal", true, "time", 0.25f));
+            iTween.MoveTo(background.gameObject, iTween.Hash("position", GetComponent<FullScreenTransformAdjuster>().BackgroundOpened, "islocal", true, "time", 0.25f));
             iTween.FadeTo(fade.gameObject, iTween.Hash("alpha", 0.53f, "includechildren", false, "time", 0.25f));
         }
         else
         {
-            iTween.MoveTo(background.gameObject, iTween.Hash("position", GetComponent<SettingsScreenTransformAdjuster>().BackgroundClosed, "islocal", true, "time", 0.25f, "oncompletetarget", this.gameObject, "oncomplete", "OnClosed"));
+            iTween.MoveTo(background.gameObject, iTween.Hash("position", GetComponent<FullScreenTransformAdjuster>().BackgroundClosed, "islocal", true, "time", 0.25f, "oncompletetarget", this.gameObject, "oncomplete", "OnClosed"));
             iTween.FadeTo(fade.gameObject, iTween.Hash("alpha", 0f, "includechildren", false, "time", 0.25f));
         }
     }
@@ -84,7 +84,7 @@ public class SettingsScreen : MonoBehaviour
             onClose();
         }
 
-        GetComponent<SettingsScreenTransformAdjuster>().ReInit();
+        GetComponent<FullScreenTransformAdjuster>().ReInit();
     }
 
     /// <summary>
@@ -108,6 +108,6 @@ public class SettingsScreen : MonoBehaviour
     {
         Settings.LeftHanded = leftHandedValue;
 
-        GetComponent<SettingsScreenTransformAdjuster>().ReInit();
+        GetComponent<FullScreenTransformAdjuster>().ReInit();
     }
 }

@@ -152,15 +152,16 @@ public class UIController : MonoBehaviour
 		}
 
 		// The board is built before a cell is reselected, because the click below indexes
-		// board.cells.
+		// board.cells. Building it reports the cell as unselected, so the id is read first.
+		var selectedCellId = GameManager.Instance.SelectedCellId;
 		board.Init(newGame);
 
 		DisableButtons();
 
 		// A value of -1 means no cell is selected, so nothing is clicked.
-		if (GameManager.Instance.SelectedCellId > -1)
+		if (selectedCellId > -1)
 		{
-			board.cells[GameManager.Instance.SelectedCellId].OnClick();
+			board.cells[selectedCellId].OnClick();
 		}
 
 		timer.SetTime(GameManager.Instance.Time);

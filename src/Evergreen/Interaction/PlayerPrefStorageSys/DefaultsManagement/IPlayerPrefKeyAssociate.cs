@@ -1,0 +1,7 @@
+namespace Evergreen.Interaction.PlayerPrefStorageSys.DefaultsManagement
+{
+    public interface IPlayerPrefKeyAssociate
+    {
+        PlayerPrefKey Key { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Evergreen.Interaction.PlayerPrefStorageSys
+{
+    public interface ILoadedValueSource<T>
+    {
+        T LoadedValue { get; }
+    }
+}

@@ -1,0 +1,6 @@
+public enum Orientation
+{
+    Any,
+    Portrait,
+    Landscape
+}
