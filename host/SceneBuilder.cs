@@ -235,6 +235,7 @@ namespace Host
             var notes = Node("Notes", panel, typeof(Toggle));
             notes.GetComponent<Toggle>().onValueChanged.AddListener(ui.NotesChanged);
             var hint = MakeButton(panel, "Hint", "hint", ui.Hint);
+            hint.AddComponent<ButtonDisabler>().disablingGraphics = new List<Graphic> { hint.GetComponent<Image>(), hint.transform.GetComponentsInChildren<Text>()[0] };
             var badge = Node("Badge", hint, typeof(Image));
             var numbers = Node("Numbers", panel);
             var toggles = new List<NumberToggle>();

@@ -198,8 +198,8 @@ namespace Host
         }
 
         /// <summary>
-        /// The board as the cells' Texts show it: [ ] around the selected cell, ! after a wrong entry,
-        /// n for a cell that shows notes, which are listed below.
+        /// The board as the cells' Texts show it (a digit or a note while at least half opaque): [ ]
+        /// around the selected cell, ! after a wrong entry, n for a cell that shows notes, listed below.
         /// </summary>
         private void ShowBoard(StringBuilder screen)
         {
@@ -217,7 +217,7 @@ namespace Host
                     {
                         notes.Append($" R{row + 1}C{column + 1}:{shown}");
                     }
-                    var text = cell.Text.text.Length > 0 ? cell.Text.text : shown.Length > 0 ? "n" : ".";
+                    var text = cell.Text.text.Length > 0 && cell.Text.color.a >= 0.5f ? cell.Text.text : shown.Length > 0 ? "n" : ".";
                     var selected = board.selectedCell == cell;
                     screen.Append((selected ? "[" : " ") + text + (selected ? "]" : cell.state == Cell.State.Wrong ? "!" : " "));
                     screen.Append(column % 3 == 2 ? " " : "");

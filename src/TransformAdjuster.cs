@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Lays its object out for the orientation and screen type that OrientationManager hands it.
 /// </summary>
-public class TransformAdjuster : MonoBehaviour
+public abstract class TransformAdjuster : MonoBehaviour
 {
     private Orientation orientation;
 

@@ -209,10 +209,10 @@ namespace Tests
             var statistics = play.Get<DifficultyWidget>("Canvas/StatisticsScreen/Background/Container/Difficulty");
             popup.Difficulty = 2;
             statistics.Difficulty = 2;
-            string Lit(DifficultyWidget widget, string path) => string.Concat(Enumerable.Range(1, 5)
+            string Lit(string path) => string.Concat(Enumerable.Range(1, 5)
                 .Select(i => play.Get<Image>($"{path}Difficulty/Slice{i}").color.Equals(UIDesignHelper.ActiveUi) ? "x" : "-"));
-            Assert.Equal("xxx--", Lit(popup, Popup));
-            Assert.Equal("--x--", Lit(statistics, "Canvas/StatisticsScreen/Background/Container/"));
+            Assert.Equal("xxx--", Lit(Popup));
+            Assert.Equal("--x--", Lit("Canvas/StatisticsScreen/Background/Container/"));
             Assert.Equal("Hard", play.Get<Text>(Popup + "Difficulty/Label3").text);
             Assert.False(play.Session.Find(Popup + "Difficulty/Label1").activeSelf);
         }

@@ -169,12 +169,12 @@ namespace UnityEngine.UI
         protected override void Press() => isOn = !isOn;
     }
 
+    /// <summary>
+    /// Unity's default range, 0 to 1.
+    /// </summary>
     public class Slider : Selectable
     {
         private float current;
-
-        public float minValue { get; set; }
-        public float maxValue { get; set; } = 1f;
 
         public UnityEvent<float> onValueChanged { get; } = new UnityEvent<float>();
 
@@ -183,7 +183,7 @@ namespace UnityEngine.UI
             get => current;
             set
             {
-                var clamped = Math.Clamp(value, minValue, maxValue);
+                var clamped = Math.Clamp(value, 0f, 1f);
                 if (current == clamped)
                 {
                     return;
@@ -269,7 +269,8 @@ namespace UnityEngine.UI
     }
 
     /// <summary>
-    /// Sets one side of its rect from the other whenever the rect changes.
+    /// Sets one side of its rect from the other whenever the rect changes, for Unity's default aspect
+    /// ratio of 1.
     /// </summary>
     public class AspectRatioFitter : MonoBehaviour
     {
@@ -277,8 +278,6 @@ namespace UnityEngine.UI
 
         private AspectMode mode;
         private bool fitting;
-
-        public float aspectRatio { get; set; } = 1f;
 
         public AspectMode aspectMode
         {
@@ -300,11 +299,11 @@ namespace UnityEngine.UI
             var rect = rectTransform.rect;
             if (mode == AspectMode.WidthControlsHeight)
             {
-                rectTransform.SetSize(1, rect.width / aspectRatio, parentSize);
+                rectTransform.SetSize(1, rect.width, parentSize);
             }
             else
             {
-                rectTransform.SetSize(0, rect.height * aspectRatio, parentSize);
+                rectTransform.SetSize(0, rect.height, parentSize);
             }
             fitting = false;
         }
