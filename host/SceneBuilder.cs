@@ -68,7 +68,7 @@ namespace Host
             }
 
             var design = Node("Design", systems, typeof(UIDesignHelper)).GetComponent<UIDesignHelper>();
-            foreach (var key in new[] { "WrongText", "NormalGrey", "ActiveUi", "DisabledUi", "Background", "HighlightText", "NormalText", "HighlightCell", "NormalCell", "SelectCell", "SelectCellText", "SelectCellTextOutline" })
+            foreach (var key in colorKeys.Keys.Where(k => !k.StartsWith("Theme")))
             {
                 design.Set(char.ToLower(key[0]) + key.Substring(1) + "Key", colorKeys[key]);
             }

@@ -17,10 +17,8 @@ namespace Tests
     /// </summary>
     public class Jobs
     {
-        private const string Container = "Canvas/SettingsScreen/Background/Container/";
-        private const string Popup = "Canvas/SettingsPopup/Background/Container/";
-
-        private static string Prefs(string ints) => Play.NewFile("{\"ints\":{" + ints + "},\"floats\":{},\"strings\":{}}");
+        private const string Container = Play.Container;
+        private const string Popup = Play.Popup;
 
         private static void Win(Play play)
         {
@@ -34,7 +32,7 @@ namespace Tests
         public void Job01_NewGameComesFromThePoolOfTheStoredDifficultyWithAutoFilledNotes()
         {
             if (Fresh.Start(this)) return;
-            var play = new Play(Prefs("\"Difficulty\":3,\"AutoFill\":1"));
+            var play = new Play(Play.Prefs("\"Difficulty\":3,\"AutoFill\":1"));
             var game = GameManager.Instance.Game;
             Assert.Contains(play.Get<LevelManager>("Systems/LevelManager").levels4, level => level.level == game.level.level);
             Assert.Contains("Top/Difficulty: Expert", play.Do("wait 3"));
@@ -155,7 +153,7 @@ namespace Tests
         public void Job05_EraseClearsWrongFilledAndNotedCellsAndBringsHiddenNotesBack()
         {
             if (Fresh.Start(this)) return;
-            var play = new Play(Prefs("\"AutoCheck\":0"));
+            var play = new Play(Play.Prefs("\"AutoCheck\":0"));
             var cell = play.First(Cell.State.Empty);
             play.Do("tap Canvas/Portrait/Notes");
             play.Enter(cell, "5");

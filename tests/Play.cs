@@ -11,6 +11,9 @@ namespace Tests
     /// </summary>
     public class Play
     {
+        public const string Container = "Canvas/SettingsScreen/Background/Container/";
+        public const string Popup = "Canvas/SettingsPopup/Background/Container/";
+
         public readonly Session Session;
         public readonly StringWriter Output = new StringWriter();
 
@@ -32,6 +35,11 @@ namespace Tests
             }
             return path;
         }
+
+        /// <summary>
+        /// A PlayerPrefs file that holds the given ints, as a run before this one left them.
+        /// </summary>
+        public static string Prefs(string ints) => NewFile("{\"ints\":{" + ints + "},\"floats\":{},\"strings\":{}}");
 
         public string Do(params string[] commands)
         {

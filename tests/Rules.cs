@@ -16,8 +16,8 @@ namespace Tests
     /// </summary>
     public class Rules
     {
-        private const string Container = "Canvas/SettingsScreen/Background/Container/";
-        private const string Popup = "Canvas/SettingsPopup/Background/Container/";
+        private const string Container = Play.Container;
+        private const string Popup = Play.Popup;
 
         [Fact]
         public void HistoryUndoesWrongEntriesFillsAndNotesAndANewMoveDropsUndoneSteps()
@@ -57,7 +57,7 @@ namespace Tests
         public void ErrorsAreCountedWithoutLosingWhenTheLimitIsOff()
         {
             if (Fresh.Start(this)) return;
-            var play = new Play(Play.NewFile("{\"ints\":{\"ErrorsLimit\":0},\"floats\":{},\"strings\":{}}"));
+            var play = new Play(Play.Prefs("\"ErrorsLimit\":0"));
             string screen = null;
             for (var i = 0; i < 3; i++)
             {
