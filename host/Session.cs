@@ -39,7 +39,8 @@ namespace Host
         {
             var parts = line.Trim().Split(' ', 2);
             var argument = parts.Length > 1 ? parts[1].Trim() : "";
-            var (path, rest) = (argument.Split(' ', 2)[0], argument.Contains(' ') ? argument.Split(' ', 2)[1].Trim() : "");
+            var words = argument.Split(' ', 2);
+            var (path, rest) = (words[0], words.Length > 1 ? words[1].Trim() : "");
             var target = Find(path);
             switch (parts[0])
             {
