@@ -278,6 +278,7 @@ public class Cell : MonoBehaviour
 				notes.Restore(notesCharacter);
 				onNotes?.Invoke(this, notesCharacter);
 			}
+			SetState(notes.HasAnyNumber ? State.Notes : State.Empty);
 		}
 	}
 

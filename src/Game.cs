@@ -188,6 +188,7 @@ public class Game
 
 	public void CellCleared(int cellId)
 	{
+		filledCells.Remove(cellId);
 		wrongCells[cellId] = "";
 		notes[cellId] = new NotesData();
 	}

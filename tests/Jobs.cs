@@ -152,8 +152,14 @@ namespace Tests
         [Fact]
         public void Job05_EraseClearsWrongFilledAndNotedCellsAndBringsHiddenNotesBack()
         {
-            if (Fresh.Start(this)) return;
-            var play = new Play(Play.Prefs("\"AutoCheck\":0"));
+            var prefs = Play.Prefs("\"AutoCheck\":0");
+            Fresh.Call(GetType(), nameof(EraseAndQuit), prefs);
+            Assert.Contains("[.]", (string)Fresh.Call(GetType(), nameof(Resume), prefs));
+        }
+
+        public static void EraseAndQuit(string prefs)
+        {
+            var play = new Play(prefs);
             var cell = play.First(Cell.State.Empty);
             play.Do("tap Canvas/Portrait/Notes");
             play.Enter(cell, "5");
@@ -163,15 +169,18 @@ namespace Tests
             play.Do("tap Canvas/Portrait/Numbers/" + (play.Answer(cell) == "7" ? "8" : "7"));
             Assert.Equal(Cell.State.Wrong, cell.state);
             Assert.Equal("", cell.NotesData);
-            play.Do("tap Canvas/Portrait/Erase");
+            var screen = play.Do("tap Canvas/Portrait/Erase");
             Assert.Equal("", cell.Text.text);
             Assert.Equal("5", cell.NotesData);
+            Assert.DoesNotContain("Portrait/Erase: disabled", screen);
 
-            play.Do("tap Canvas/Portrait/Numbers/" + play.Answer(cell));
-            Assert.Equal(Cell.State.Filled, cell.state);
+            var filled = play.First(Cell.State.Empty);
+            play.Enter(filled, play.Answer(filled));
+            Assert.Equal(Cell.State.Filled, filled.state);
             play.Do("tap Canvas/Portrait/Erase");
-            Assert.Equal(Cell.State.Empty, cell.state);
-            Assert.Equal("", cell.Text.text);
+            Assert.Equal(Cell.State.Empty, filled.state);
+            Assert.Equal("", filled.Text.text);
+            play.Do("quit");
         }
 
         [Fact]
