@@ -157,7 +157,7 @@ namespace Tests
             Assert.Contains("[.]", (string)Fresh.Call(GetType(), nameof(Resume), prefs));
         }
 
-        public static void EraseAndQuit(string prefs)
+        public static string EraseAndQuit(string prefs)
         {
             var play = new Play(prefs);
             var cell = play.First(Cell.State.Empty);
@@ -180,7 +180,7 @@ namespace Tests
             play.Do("tap Canvas/Portrait/Erase");
             Assert.Equal(Cell.State.Empty, filled.state);
             Assert.Equal("", filled.Text.text);
-            play.Do("quit");
+            return play.Do("quit");
         }
 
         [Fact]
