@@ -115,7 +115,7 @@ namespace Host
             var terms = BuildTerms(canvas, strings);
             var settings = BuildSettingsScreen(canvas, terms.GetComponent<FullScreen>());
             var statistics = MakeFullScreen<StatisticsScreen>(canvas, "StatisticsScreen", out var stats);
-            statistics.difficultyWidget = DifficultyWidget(stats, true);
+            statistics.difficultyWidget = DifficultyWidget(stats, false);
             foreach (var (field, key) in new[] { ("gamesCompleted", "games"), ("bestTime", "best_time"), ("averageTime", "average_time"), ("longestWinStreak", "win_streak") })
             {
                 var row = Node(key, stats);
@@ -270,7 +270,7 @@ namespace Host
             container = Stretch(Node("Container", background));
             var popup = go.GetComponent<SettingsPopup>().Set("background", background.transform).Set("fade", fade.GetComponent<RawImage>());
             go.GetComponent<SettingsPopupTransformAdjuster>().Set("menuBtn", menu.transform).Set("background", background.transform).Set("container", container.transform);
-            popup.difficultyWidget = DifficultyWidget(container, false);
+            popup.difficultyWidget = DifficultyWidget(container, true);
             MakeButton(container, "NewGame", "new_game", popup.NewGame);
             CloseButton(container, () => ui.ShowSettings(false), 1);
             go.SetActive(false);

@@ -186,6 +186,9 @@ public class Board : MonoBehaviour
 
     public void Erase()
     {
+        if (selectedCell == null)
+            return;
+
         HistoryAction act = new HistoryAction();
         act.cellId = cells.IndexOf(selectedCell);
         act.beforeNotesState = selectedCell.state == Cell.State.Notes;

@@ -291,6 +291,7 @@ public class Cell : MonoBehaviour
 		CurrentBgState = BackgroundState.Default;
 		UpdateTextColor(TextState.Default);
 
+		GetComponent<Button>().onClick.RemoveListener(OnClick);
 		GetComponent<Button>().onClick.AddListener(OnClick);
 		if (notes == null)
 		{

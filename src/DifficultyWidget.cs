@@ -61,9 +61,9 @@ public class DifficultyWidget : MonoBehaviour
     {
         for (int i = 0; i < slices.Count; i++)
         {
-            // With accumulative set, only the chosen slice is highlighted; otherwise every slice
-            // up to and including it is lit.
-            if (accumulative)
+            // With accumulative set, every slice up to and including the chosen one is lit;
+            // otherwise only the chosen slice is highlighted.
+            if (!accumulative)
             {
                 if (i == difficulty)
                 {

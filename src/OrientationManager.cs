@@ -167,10 +167,11 @@ public class OrientationManager : MonoBehaviour
     {
         using (AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
         {
-            AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+            using AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
 
-            AndroidJavaClass settingsSystem = new AndroidJavaClass("android.provider.Settings$System");
-            int rotation = settingsSystem.CallStatic<int>("getInt", currentActivity.Call<AndroidJavaObject>("getContentResolver"), "accelerometer_rotation", 0);
+            using AndroidJavaClass settingsSystem = new AndroidJavaClass("android.provider.Settings$System");
+            using AndroidJavaObject contentResolver = currentActivity.Call<AndroidJavaObject>("getContentResolver");
+            int rotation = settingsSystem.CallStatic<int>("getInt", contentResolver, "accelerometer_rotation", 0);
 
             Screen.autorotateToLandscapeLeft = rotation == 1 ? true : false;
             Screen.autorotateToLandscapeRight = rotation == 1 ? true : false;

@@ -87,12 +87,14 @@ public class Statistics
 		// bestTime starts at float.MaxValue, so the first win always replaces it.
 		CurrentStatistics.bestTime = Mathf.Min(CurrentStatistics.bestTime, time);
 
-		// Running mean over previous games: a 200 s mean over 3 games plus a 100 s game gives (600
-		// + 100) / 4 = 175. The count is incremented only after the mean, so the order matters.
-		CurrentStatistics.averageTime = (CurrentStatistics.averageTime * CurrentStatistics.gamesCompleted + time) / (CurrentStatistics.gamesCompleted + 1);
+		// Running mean over the games won: gamesFinished starts at 1, so it counts this win too. A
+		// 200 s mean over 3 wins plus a 100 s win gives (600 + 100) / 4 = 175. The count is
+		// incremented only after the mean, so the order matters.
+		CurrentStatistics.averageTime = (CurrentStatistics.averageTime * (CurrentStatistics.gamesFinished - 1) + time) / CurrentStatistics.gamesFinished;
 		CurrentStatistics.gamesCompleted++;
 		CurrentStatistics.gamesFinished++;
-		CurrentStatistics.longestWinStreak++;
+		CurrentStatistics.currentWinStreak++;
+		CurrentStatistics.longestWinStreak = Mathf.Max(CurrentStatistics.longestWinStreak, CurrentStatistics.currentWinStreak);
 
 		TotalFinishes++;
 		TotalWins++;
@@ -103,12 +105,12 @@ public class Statistics
 	}
 
 	/// <summary>
-	/// A loss resets the streak but still counts toward gamesCompleted, which the running mean
-	/// divides by.
+	/// A loss resets the current streak and counts toward gamesCompleted, but not toward the
+	/// running mean, which counts wins only.
 	/// </summary>
 	public void GameLost(float time)
 	{
-		CurrentStatistics.longestWinStreak = 0;
+		CurrentStatistics.currentWinStreak = 0;
 		CurrentStatistics.gamesCompleted++;
 
 		TotalFinishes++;
@@ -160,12 +162,13 @@ public class Statistics
 		public int gamesCompleted = 0;
 		public int gamesStarted = 0;
 		/// <summary>
-		/// Starts at 1, not 0.
+		/// Starts at 1, not 0: one more than the games won.
 		/// </summary>
 		public int gamesFinished = 1;
 		public float bestTime = float.MaxValue;
 		public float averageTime = 0;
 
+		public int currentWinStreak = 0;
 		public int longestWinStreak = 0;
 	}
 

@@ -174,8 +174,10 @@ public class UIController : MonoBehaviour
 		difficultyText.text = CurrentDifficultyText;
 
 		settingsPopup.Init();
-		// These handlers are added on every Init call, so each undo adds another copy of them.
+		// Init runs again on every undo, so the handlers are removed before they are added.
+		settingsPopup.onClose -= SettingsPopupClosed;
 		settingsPopup.onClose += SettingsPopupClosed;
+		settingsScreen.onClose -= CheckUpdatedSettings;
 		settingsScreen.onClose += CheckUpdatedSettings;
 
 		UpdateErrorsLimit();

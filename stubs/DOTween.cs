@@ -29,6 +29,8 @@ namespace DG.Tweening
         private TweenCallback onStart;
         private TweenCallback onComplete;
 
+        internal object Target { get; private set; }
+
         internal Tweener(DOGetter<Color> getter, DOSetter<Color> setter, Color end, float duration)
         {
             this.getter = getter;
@@ -46,6 +48,12 @@ namespace DG.Tweening
         public Tweener SetEase(Ease ease)
         {
             this.ease = ease;
+            return this;
+        }
+
+        public Tweener SetTarget(object target)
+        {
+            Target = target;
             return this;
         }
 
@@ -87,6 +95,19 @@ namespace DG.Tweening
             return true;
         }
 
+        internal void Finish(bool withCallbacks)
+        {
+            setter(end);
+            if (withCallbacks)
+            {
+                if (!started)
+                {
+                    onStart?.Invoke();
+                }
+                onComplete?.Invoke();
+            }
+        }
+
         private float Eased(float t)
         {
             switch (ease)
@@ -124,12 +145,18 @@ namespace DG.Tweening
         }
 
         /// <summary>
-        /// Completes the tweens whose target is the given object. Tweens made by To have no target
-        /// (none is ever set), so no tween matches and the count is 0.
+        /// Completes the tweens whose target is the given object: each jumps to its end value, runs
+        /// its callbacks if asked, and stops. Answers how many were completed.
         /// </summary>
         public static int Complete(object targetOrId, bool withCallbacks = false)
         {
-            return 0;
+            var matching = running.Where(t => t.Target != null && t.Target.Equals(targetOrId)).ToList();
+            foreach (var tween in matching)
+            {
+                running.Remove(tween);
+                tween.Finish(withCallbacks);
+            }
+            return matching.Count;
         }
     }
 }

@@ -35,13 +35,17 @@ namespace Tests
             var play = new Play(Play.Prefs("\"Difficulty\":3,\"AutoFill\":1"));
             var game = GameManager.Instance.Game;
             Assert.Contains(play.Get<LevelManager>("Systems/LevelManager").levels4, level => level.level == game.level.level);
+            var hinted = play.First(Cell.State.Notes);
+            play.Tap(hinted);
+            play.Do("tap Canvas/Portrait/Hint");
             Assert.Contains("Top/Difficulty: Expert", play.Do("wait 3"));
+            Assert.Equal("", hinted.NotesData);
             var cells = play.Get<Board>("Canvas/Board").cells;
-            foreach (var cell in cells)
+            foreach (var cell in cells.Where(c => c != hinted))
             {
                 var given = game.level.level[cell.LevelIndex];
                 Assert.Equal(given == '0' ? "" : given.ToString(), cell.Text.text);
-                var givens = cells.Where(o => o.state == Cell.State.FilledOnInit && (o.row == cell.row || o.column == cell.column || o.cell == cell.cell));
+                var givens = cells.Where(o => (o.state == Cell.State.FilledOnInit || o == hinted) && (o.row == cell.row || o.column == cell.column || o.cell == cell.cell));
                 var candidates = string.Concat("123456789".Where(d => givens.All(o => o.Text.text != d.ToString())));
                 Assert.Equal(given == '0' ? candidates : "", cell.NotesData);
             }
@@ -299,11 +303,12 @@ namespace Tests
         {
             if (Fresh.Start(this)) return;
             var play = new Play();
+            play.Do("menu Systems/UI Cheat Restart", "wait 2");
             Win(play);
             var time = Statistics.TimeHelperString(GameManager.Instance.Time);
-            var screen = play.Do("tap Canvas/CompletePopup/NewGame", "tap Canvas/Top/Menu", $"tap {Popup}Statistics", "wait 0.5");
+            var screen = play.Do("tap Canvas/CompletePopup/NewGame", "menu Systems/UI Cheat Restart", "tap Canvas/Top/Menu", $"tap {Popup}Statistics", "wait 0.5");
             var stats = "StatisticsScreen/Background/Container/";
-            Assert.Contains(stats + "games/Value: 1", screen);
+            Assert.Contains(stats + "games/Value: 3", screen);
             Assert.Contains(stats + "best_time/Value: " + time, screen);
             Assert.Contains(stats + "average_time/Value: " + time, screen);
             Assert.Contains(stats + "win_streak/Value: 1", screen);

@@ -88,7 +88,7 @@ namespace Tests
         }
 
         [Fact]
-        public void StatisticsKeepTheBestAndTheRunningMeanAndLossesBreakTheStreak()
+        public void StatisticsKeepTheBestTheMeanOfWinsAndTheLongestStreakPastALoss()
         {
             if (Fresh.Start(this)) return;
             new Play();
@@ -98,11 +98,11 @@ namespace Tests
             var easy = statistics.stats[0];
             Assert.Equal((50f, 75f, 2), (easy.bestTime, easy.averageTime, easy.longestWinStreak));
             statistics.GameLost(10);
-            Assert.Equal((0, 3), (easy.longestWinStreak, easy.gamesCompleted));
+            Assert.Equal((2, 3), (easy.longestWinStreak, easy.gamesCompleted));
             statistics.GameComplete(30);
-            Assert.Equal((30f, 63.75f), (easy.bestTime, easy.averageTime));
+            Assert.Equal((30f, 60f, 2), (easy.bestTime, easy.averageTime, easy.longestWinStreak));
             var saved = Statistics.Load().stats;
-            Assert.Equal((30f, 63.75f, 4), (saved[0].bestTime, saved[0].averageTime, saved[0].gamesCompleted));
+            Assert.Equal((30f, 60f, 4), (saved[0].bestTime, saved[0].averageTime, saved[0].gamesCompleted));
             Assert.Equal(float.MaxValue, saved[1].bestTime);
         }
 

@@ -101,9 +101,9 @@ namespace Sudoku
         }
 
         /// <summary>
-        /// Each enabled note is set to Disabled with the Invisible colour, then fades to Visible
+        /// Each enabled note takes the Invisible colour, then fades to Visible
         /// after baseDelay + 0.2 s over 1.5 s. With the default that is a 1.2 s delay. Until the
-        /// tween completes the note reads as Disabled, so other calls skip it.
+        /// tween completes the note reads as Transition, and a later change completes it first.
         /// </summary>
         public void FadeIn(float baseDelay = 1)
         {
@@ -197,7 +197,7 @@ namespace Sudoku
             {
                 if (currentNotesStates[index] == NoteState.Transition)
                 {
-                    DOTween.Complete(notes[index].color, true);
+                    DOTween.Complete(notes[index], true);
                 }
 
                 notes[index].color = GetColorForState(currentNotesStates[index]);
@@ -206,14 +206,14 @@ namespace Sudoku
 
         /// <summary>
         /// Without animation, colour and state change together. With animation, the note jumps to
-        /// transitFromState at once, and newState is stored only when the tween completes after
-        /// delay seconds.
+        /// the colour of transitFromState at once and reads as Transition, and newState is stored
+        /// only when the tween completes after delay seconds.
         /// </summary>
         private void ChangeNoteState(NoteState newState, int i, bool animated = false, float delay = 1, NoteState transitFromState = NoteState.Disabled)
         {
             if (currentNotesStates[i] == NoteState.Transition)
             {
-                DOTween.Complete(notes[i].color, true);
+                DOTween.Complete(notes[i], true);
             }
 
             if (!animated)
@@ -224,7 +224,7 @@ namespace Sudoku
             else
             {
                 notes[i].color = GetColorForState(transitFromState);
-                currentNotesStates[i] = transitFromState;
+                currentNotesStates[i] = NoteState.Transition;
 
                 DOTween.To(() => notes[i].color,
                         x => notes[i].color = x,
@@ -232,6 +232,7 @@ namespace Sudoku
                         NOTES_DURATION)
                     .SetEase(Ease.OutQuint)
                     .SetDelay(delay)
+                    .SetTarget(notes[i])
                     .OnComplete(() => { currentNotesStates[i] = newState; });
             }
         }

@@ -46,12 +46,11 @@ namespace Evergreen.i18n
         private void UpdateOptions(IReadOnlyCollection<string> options)
         {
             int i = 0;
-            // Trims extra options so the count matches; RemoveRange starts at options.Count - 1,
-            // e.g. from 5 to 3 options it removes indices 2 and 3, dropping index 2 and keeping
-            // index 4.
+            // Trims extra options so the count matches, e.g. from 5 to 3 options it removes
+            // indices 3 and 4.
             if (Dropdown.options.Count > options.Count)
             {
-                Dropdown.options.RemoveRange(options.Count - 1, Dropdown.options.Count - options.Count);
+                Dropdown.options.RemoveRange(options.Count, Dropdown.options.Count - options.Count);
             }
             foreach (string option in options)
             {

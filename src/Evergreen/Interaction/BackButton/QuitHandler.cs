@@ -12,7 +12,9 @@ namespace Evergreen.Interaction.BackButton
             if (Application.platform == RuntimePlatform.Android)
             {
                 // moveTaskToBack(true) backgrounds the task whatever the current activity.
-                new AndroidJavaClass("com.unity3d.player.UnityPlayer").GetStatic<AndroidJavaObject>("currentActivity").Call<bool>("moveTaskToBack", true);
+                using AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+                using AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+                currentActivity.Call<bool>("moveTaskToBack", true);
             }
         }
 
