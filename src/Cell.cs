@@ -296,7 +296,7 @@ public class Cell : MonoBehaviour
 		if (notes == null)
 		{
 			// Created once per cell and reused on later Init calls.
-			notes = ((GameObject) Instantiate(Resources.Load("Prefabs/Notes"), transform))
+			notes = ((GameObject) Instantiate(Resources.Load(Notes.PREFAB_PATH), transform))
 				.GetComponent<Notes>();
 		}
 		notes.Clear();
