@@ -13,9 +13,9 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// One test a job, played from the start as host/ builds the game.
+    /// One test a feature, played from the start as host/ builds the game.
     /// </summary>
-    public class Jobs
+    public class Features
     {
         private const string Container = Play.Container;
         private const string Popup = Play.Popup;
@@ -29,7 +29,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job01_NewGameComesFromThePoolOfTheStoredDifficultyWithAutoFilledNotes()
+        public void NewGameComesFromThePoolOfTheStoredDifficultyWithAutoFilledNotes()
         {
             if (Fresh.Start(this)) return;
             var play = new Play(Play.Prefs("\"Difficulty\":3,\"AutoFill\":1"));
@@ -52,7 +52,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job01_SavedGameResumesInTheNextRunAsItWas()
+        public void SavedGameResumesInTheNextRunAsItWas()
         {
             var prefs = Play.NewFile();
             var played = (string)Fresh.Call(GetType(), nameof(PlayAndQuit), prefs);
@@ -84,7 +84,7 @@ namespace Tests
         public static string Resume(string prefs) => new Play(prefs).Do("show");
 
         [Fact]
-        public void Job02_SelectingACellHighlightsItsRowColumnBoxAndDigit()
+        public void SelectingACellHighlightsItsRowColumnBoxAndDigit()
         {
             if (Fresh.Start(this)) return;
             var play = new Play();
@@ -110,7 +110,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job03_RightDigitsFillWrongOnesCountAndTheLastOneWins()
+        public void RightDigitsFillWrongOnesCountAndTheLastOneWins()
         {
             if (Fresh.Start(this)) return;
             var play = new Play();
@@ -133,7 +133,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job04_NotesTogglePencilMarksAndAutoClearRemovesAFilledDigit()
+        public void NotesTogglePencilMarksAndAutoClearRemovesAFilledDigit()
         {
             if (Fresh.Start(this)) return;
             var play = new Play();
@@ -154,7 +154,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job05_EraseClearsWrongFilledAndNotedCellsAndBringsHiddenNotesBack()
+        public void EraseClearsWrongFilledAndNotedCellsAndBringsHiddenNotesBack()
         {
             var prefs = Play.Prefs("\"AutoCheck\":0");
             Fresh.Call(GetType(), nameof(EraseAndQuit), prefs);
@@ -188,7 +188,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job06_UndoGoesBackStepByStepWithAutoClearedNotesInTheirStep()
+        public void UndoGoesBackStepByStepWithAutoClearedNotesInTheirStep()
         {
             if (Fresh.Start(this)) return;
             var play = new Play();
@@ -210,7 +210,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job07_ThreeHintsAGameWithTheCountShown()
+        public void ThreeHintsAGameWithTheCountShown()
         {
             if (Fresh.Start(this)) return;
             var play = new Play();
@@ -228,7 +228,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job08_ErrorsLimitWarnsAtTheSecondAndLosesAtTheThird()
+        public void ErrorsLimitWarnsAtTheSecondAndLosesAtTheThird()
         {
             if (Fresh.Start(this)) return;
             var play = new Play();
@@ -247,7 +247,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job09_TimerGrowsWithFramesAndIsSaved()
+        public void TimerGrowsWithFramesAndIsSaved()
         {
             if (Fresh.Start(this)) return;
             var prefs = Play.NewFile();
@@ -259,7 +259,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job10_SettingsPopupSlidesPicksDifficultyAndAsksBeforeANewGame()
+        public void SettingsPopupSlidesPicksDifficultyAndAsksBeforeANewGame()
         {
             if (Fresh.Start(this)) return;
             var play = new Play();
@@ -277,7 +277,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job11_SettingsScreenSwitchesApplyAfterClosingWithANewGame()
+        public void SettingsScreenSwitchesApplyAfterClosingWithANewGame()
         {
             if (Fresh.Start(this)) return;
             var play = new Play();
@@ -299,7 +299,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job12_StatisticsScreenShowsEachDifficulty()
+        public void StatisticsScreenShowsEachDifficulty()
         {
             if (Fresh.Start(this)) return;
             var play = new Play();
@@ -318,7 +318,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job13_HowToPlayOpensScrolledToTheTopAndCloses()
+        public void HowToPlayOpensScrolledToTheTopAndCloses()
         {
             if (Fresh.Start(this)) return;
             var play = new Play();
@@ -332,7 +332,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job14_LayoutFollowsOrientationScreenTypeAndHandedness()
+        public void LayoutFollowsOrientationScreenTypeAndHandedness()
         {
             if (Fresh.Start(this)) return;
             var play = new Play();
@@ -357,7 +357,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job15_TapsPlayTheirSoundsUnlessSoundIsOff()
+        public void TapsPlayTheirSoundsUnlessSoundIsOff()
         {
             if (Fresh.Start(this)) return;
             var play = new Play();
@@ -373,7 +373,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job16_ThemeButtonsRecolourTheGameAndOutlineTheActiveOne()
+        public void ThemeButtonsRecolourTheGameAndOutlineTheActiveOne()
         {
             if (Fresh.Start(this)) return;
             var play = new Play();
@@ -391,7 +391,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job17_LanguageDropdownTranslatesEverythingAndIsKept()
+        public void LanguageDropdownTranslatesEverythingAndIsKept()
         {
             var prefs = Play.NewFile();
             var screen = (string)Fresh.Call(GetType(), nameof(SwitchToGerman), prefs);
@@ -414,7 +414,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job18_ConsentSwitchAndGdprToggleStoreAndHandOnConsent()
+        public void ConsentSwitchAndGdprToggleStoreAndHandOnConsent()
         {
             if (Fresh.Start(this)) return;
             var play = new Play();
@@ -430,7 +430,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job19_LoadingAppliesFetchedDefaultsOrStartsWithTheShippedOnes()
+        public void LoadingAppliesFetchedDefaultsOrStartsWithTheShippedOnes()
         {
             var remote = Play.NewFile("{\"intEntries\":[{\"key\":\"Difficulty\",\"value\":2},{\"key\":\"Timed\",\"value\":0}]}");
             var fetched = (string)Fresh.Call(GetType(), nameof(Load), remote);
@@ -450,7 +450,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job20_PlayerPrefControlsShowTheStoredValueOrTheDefaultAndStoreChanges()
+        public void PlayerPrefControlsShowTheStoredValueOrTheDefaultAndStoreChanges()
         {
             if (Fresh.Start(this)) return;
             var play = new Play();
@@ -468,7 +468,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job21_BackKeyGoesToTheHighestHandlerAndLastlyMovesTheTaskBackOnAndroid()
+        public void BackKeyGoesToTheHighestHandlerAndLastlyMovesTheTaskBackOnAndroid()
         {
             if (Fresh.Start(this)) return;
             var play = new Play(platform: RuntimePlatform.Android);
@@ -484,7 +484,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job22_RateUsStoreLinksAndLinkButtons()
+        public void RateUsStoreLinksAndLinkButtons()
         {
             if (Fresh.Start(this)) return;
             var play = new Play();
@@ -505,7 +505,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job23_TermsWindowShowsItsModeAndMoreInfoInTheCurrentLanguage()
+        public void TermsWindowShowsItsModeAndMoreInfoInTheCurrentLanguage()
         {
             if (Fresh.Start(this)) return;
             var play = new Play();
@@ -526,7 +526,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job24_AnalyticsEventsAndSwitchParameters()
+        public void AnalyticsEventsAndSwitchParameters()
         {
             if (Fresh.Start(this)) return;
             var play = new Play();
@@ -544,7 +544,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job25_EditorMenuItems()
+        public void EditorMenuItems()
         {
             if (Fresh.Start(this)) return;
             var play = new Play();
